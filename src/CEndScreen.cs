@@ -121,6 +121,7 @@ public class CEndScreen : CGameScreen
 									Debug.Log("Re Auth");
 									string[] permissions = new string[]
 									{
+										"publish_stream",
 										"publish_actions",
 										"manage_friendlists"
 									};

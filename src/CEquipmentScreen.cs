@@ -698,14 +698,14 @@ public class CEquipmentScreen : CGameScreen {
         if (pItemW != null) {
             mlSelectedCards.Remove(pItemW);
             // W goes to index 1 when one or more cards remain, otherwise to 0.
-            mlSelectedCards.Insert(mlSelectedCards.Count > 1 ? 1 : 0, pItemW);
+            mlSelectedCards.Insert(mlSelectedCards.Count >= 1 ? 1 : 0, pItemW);
         }
 
         StatsEquipmentBase pItemG = mlSelectedCards.Find(e => e.Code == "G");
         if (pItemG != null) {
             mlSelectedCards.Remove(pItemG);
             // G goes to index 2 after two or more cards, to 1 after one, otherwise to 0.
-            mlSelectedCards.Insert(mlSelectedCards.Count > 2 ? 2 : mlSelectedCards.Count == 1 ? 1 : 0, pItemG);
+            mlSelectedCards.Insert(mlSelectedCards.Count >= 2 ? 2 : mlSelectedCards.Count == 1 ? 1 : 0, pItemG);
         }
         mlEquipmentCards.Clear();
         foreach (StatsEquipmentBase pEquipment in mlSelectedCards) {
@@ -814,7 +814,7 @@ public class CEquipmentScreen : CGameScreen {
         CGameManager.mpGame.EquipmentPoints -= 2;
         CGameManager.mpGame.CardsRevealed = true;
         // Remaining points are shown after the reveal fee and the current selection.
-        mpTextPoints.text = CLocalisationManager.GetText("EquipmentSelect_Points", CLocalisationManager.ETextType.EAllText).Replace("%pointsRemaining", (CGameManager.mpGame.EquipmentPoints - mnSelectedCost).ToString());
+        mpTextPoints.text = CLocalisationManager.GetText("EquipmentSelect_Points", CLocalisationManager.ETextType.EAllText).Replace("%pointsRemaining", (CGameManager.mpGame.EquipmentPoints - mnSelectedCost).ToString()).Replace("%itemsRemaning", mlSelectedCards.Count.ToString());
         mpReveal.SetActive(false);
 
         EquipmentCard[] pCards = FindObjectsOfType(typeof(EquipmentCard)) as EquipmentCard[];

@@ -1034,7 +1034,7 @@ public class CGame
 						{
 							ReflexWin();
 						}
-						else if (mpCurrentCombat.Type == "Door" || mpCurrentCombat.Type == "slime")
+						else if (mpCurrentCombat.Type == "Door" || mpCurrentCombat.Type == "Slime")
 						{
 							Debug.Log("Auto Reflex for " + mpCurrentCombat.Type);
 							GameState = EGameState.GS_StartMarksman;
@@ -1237,6 +1237,7 @@ public class CGame
 		{
 			mpPlayer.mpEquipment.Add(mpKnifeThrown);
 			mpKnifeThrown = null;
+			mbKnifeGone = false;
 		}
 
 		if (mpCurrentCombat != null)
@@ -2609,7 +2610,6 @@ public class CGame
 					{
 						lActions.Add(EActionType.AT_ExitRefill);
 					}
-					else
 					{
 						lActions.Add(EActionType.AT_InitEnd);
 					}
@@ -2639,7 +2639,6 @@ public class CGame
 					{
 						lActions.Add(EActionType.AT_ExitRefill);
 					}
-					else
 					{
 						lActions.Add(EActionType.AT_InitEnd);
 					}
@@ -3191,8 +3190,8 @@ public class CGame
 			break;
 			
 			// Always returns false, so callers do not spend the item through their own flag;
-			// TrapSuccess spends mpTrapItem instead. mpTrapItem is kept because callers clear
-			// mpCurrentItem straight after.
+			// TrapSuccess spends mpTrapItem instead, or GS_Item its own item. mpTrapItem is kept
+			// because callers clear mpCurrentItem straight after.
 			case "AvoidTrap":
 			{
 				mpTrapItem = mpCurrentItem;
@@ -3367,12 +3366,12 @@ public class CGame
 				Debug.Log("***** Card Skipped " + nCount + " *****");
 				// mlCurrentDeck[0] is the card in play, so removing at index 1 takes the cards
 				// behind it. A value of 3 discards two, and the card in play ends normally to make
-				// three. Meeting the Darkness stops the loop, and nCount becomes the number
-				// actually passed, counting the card in play. Example: the Darkness reached on the
-				// second pass (j = 1) gives nCount 2.
+				// three. Meeting the Darkness or the end of the deck stops the loop, and nCount
+				// becomes the number actually passed, counting the card in play. Example: the
+				// Darkness reached on the second pass (j = 1) gives nCount 2.
 				for (int i = nCount - 1, j = 0;j < i;j++)
 				{
-					if(mlCurrentDeck[1].Identifier == "Darkness01")
+					if(mlCurrentDeck.Count < 2 || mlCurrentDeck[1].Identifier == "Darkness01")
 					{
 						nCount = (j + 1);
 						break;
@@ -3412,7 +3411,7 @@ public class CGame
 				for (int i = nCount - 1, j = 0; j < i; j++)
 				{
 					// As for SkipCard, but the loop also stops at any trap.
-					if (mlCurrentDeck[1].Class == "Trap" || mlCurrentDeck[1].Identifier == "Darkness01")
+					if (mlCurrentDeck.Count < 2 || mlCurrentDeck[1].Class == "Trap" || mlCurrentDeck[1].Identifier == "Darkness01")
 					{
 						nCount = (j + 1);
 						break;
@@ -4835,14 +4834,17 @@ public class CGame
 			CSoundManager.PlaySFX(mpTrapItem.mpEquipment.Sound);
 		}
 		
-		// Only the direct call from GS_Item takes 1 time and flips the card. When this runs
-		// through mdProcessRoll, the state is GS_AttackRoll.
+		// Only the direct call from GS_Item takes 1 time and flips the card; GS_Item's Update
+		// spends that use. When this runs through mdProcessRoll, the state is GS_AttackRoll.
 		if(GameState == EGameState.GS_Item)
 		{
 			ReduceTime(1);
 			FlipCard();
 		}
-		UseItem(mpTrapItem);
+		else
+		{
+			UseItem(mpTrapItem);
+		}
 		DestroyCombatCard();
 		mpTrapItem = null;
 	}

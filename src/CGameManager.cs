@@ -273,6 +273,10 @@ public static class CGameManager
 	/// </summary>
 	public static bool ExtraWoundsTest(int wounds)
 	{
+		if (mpGame == null)
+		{
+			return true;
+		}
 		int nRoll = DiceRoll(1, 1, 6, 0, false);
 		string sCode = "1";
 		if (nRoll == 1)
@@ -362,11 +366,11 @@ public static class CGameManager
 	}
 
 	/// <summary>
-	/// An item can act when it has uses left (or unlimited ones) and is not disabled.
+	/// An item can act when it has uses left (or unlimited ones, Uses 0) and is not disabled.
 	/// </summary>
 	static bool IsUsable(WeaponInfo item)
 	{
-		return mpGame.CanUseItem(item) && item.mnRoundsDisabled <= 0;
+		return (item.mpEquipment.Uses == 0 || item.mnWeaponUses > 0) && item.mnRoundsDisabled <= 0;
 	}
 
 	/// <summary>
@@ -413,6 +417,10 @@ public static class CGameManager
 	public static List<WeaponInfo> GetCardsFromBack(string kind, string cardBack)
 	{
 		List<WeaponInfo> lCards = new List<WeaponInfo>();
+		if (mpGame == null)
+		{
+			return lCards;
+		}
 		foreach (WeaponInfo pItem in mpGame.Equipment)
 		{
 			if (IsUsable(pItem) && pItem.mpEquipment.CardEffects.Exists(e => e.IType == kind && e.IAbility == "Active" && e.ITargets.Contains(cardBack)))

@@ -113,7 +113,6 @@ public class CLoadScreen : CGameScreen
 					CGameManager.SaveGame(mnCurrentSlot);
 					mpSlots[mnCurrentSlot - 1].text = "Save Slot " + mnCurrentSlot.ToString();
 				}
-				PlayerPrefs.SetInt("LastSave",mnCurrentSlot);
 			}
 		}
 	}
