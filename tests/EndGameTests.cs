@@ -8,24 +8,9 @@ using Xunit;
 /// Issue 7: sharing the result on the end screen, the Accept overlay, and the achievements. A game is
 /// ended through CGameManager.ExitGame, as CGame ends it.
 /// </summary>
-public class EndGameTests : IDisposable
+public class EndGameTests : ScriptErrorCheck
 {
 	static Host mpHost;
-	readonly TextWriter mpOldError = Console.Error;
-	readonly StringWriter mpLog = new StringWriter();
-
-	public EndGameTests()
-	{
-		Console.SetError(mpLog);
-	}
-
-	/// <summary>No script exception was swallowed by CGame's catch or the engine's frame loop.</summary>
-	public void Dispose()
-	{
-		Console.SetError(mpOldError);
-		Assert.DoesNotContain("Exiting From Catch", mpLog.ToString());
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
 	/// <summary>A new Easy game, its clock at 75, ended with this outcome: the EndGame screen.</summary>
 	static void EndGame(string endCase, bool fresh = true)

@@ -52,6 +52,28 @@ public static class GameHarness
 		return pHost;
 	}
 
+	/// <summary>
+	/// A new Easy game with tutorials off, through the six character-creation steps and the Equipment
+	/// screen (nothing bought), left at the step that offers Enter House.
+	/// </summary>
+	public static Host StartAtHouseDoor()
+	{
+		Host pHost = StartAtMainMenu();
+		foreach (string s in new[] { "Options", "Replay", "Back", "NewGame", "Easy", "SkipComic", "1" })
+		{
+			pHost.Execute("click Button_" + s);
+		}
+		for (int i = 0; i < 6; i++)
+		{
+			pHost.Execute("click Button_1");
+			pHost.Execute("run 2.5");
+			pHost.Execute("click Button_1");
+		}
+		pHost.Execute("click Button_1");
+		pHost.Execute("click Button_Continue");
+		return pHost;
+	}
+
 	/// <summary>The names of the shown screens and overlays (active children of the 2D camera).</summary>
 	public static string[] Shown()
 	{
@@ -81,5 +103,27 @@ public static class GameHarness
 			sPath = t.name + "/" + sPath;
 		}
 		return sPath;
+	}
+}
+
+/// <summary>
+/// Base of the tests that fail when a script exception was swallowed by CGame's catch or the engine's
+/// frame loop during the test.
+/// </summary>
+public abstract class ScriptErrorCheck : System.IDisposable
+{
+	readonly TextWriter mpOldError = System.Console.Error;
+	readonly StringWriter mpLog = new StringWriter();
+
+	protected ScriptErrorCheck()
+	{
+		System.Console.SetError(mpLog);
+	}
+
+	public void Dispose()
+	{
+		System.Console.SetError(mpOldError);
+		Assert.DoesNotContain("Exiting From Catch", mpLog.ToString());
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }

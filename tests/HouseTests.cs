@@ -8,24 +8,9 @@ using Xunit;
 /// Issue 4, jobs 1 to 3 (turning cards, enemies, traps) played through the Game scene, and the dice rules
 /// under them. Cards are put on top of deck one and dice are fixed by seeding the generator just before a roll.
 /// </summary>
-public class HouseTests : IDisposable
+public class HouseTests : ScriptErrorCheck
 {
 	static Host mpHost;
-	readonly TextWriter mpOldError = Console.Error;
-	readonly StringWriter mpLog = new StringWriter();
-
-	public HouseTests()
-	{
-		Console.SetError(mpLog);
-	}
-
-	/// <summary>No script exception was swallowed by CGame's catch or the engine's frame loop.</summary>
-	public void Dispose()
-	{
-		Console.SetError(mpOldError);
-		Assert.DoesNotContain("Exiting From Catch", mpLog.ToString());
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
 	static CGame Game { get { return CGameManager.mpGame; } }
 
@@ -35,19 +20,7 @@ public class HouseTests : IDisposable
 	/// </summary>
 	static void EnterHouse(string[] cards, string[] items = null, ESkillType skill = ESkillType.ST_Medicine)
 	{
-		mpHost = GameHarness.StartAtMainMenu();
-		foreach (string s in new[] { "Button_Options", "Button_Replay", "Button_Back", "Button_NewGame", "Button_Easy", "Button_SkipComic", "Button_1" })
-		{
-			mpHost.Execute("click " + s);
-		}
-		for (int i = 0; i < 6; i++)
-		{
-			mpHost.Execute("click Button_1");
-			mpHost.Execute("run 2.5");
-			mpHost.Execute("click Button_1");
-		}
-		mpHost.Execute("click Button_1");
-		mpHost.Execute("click Button_Continue");
+		mpHost = GameHarness.StartAtHouseDoor();
 		// Each card is moved up from the deck (or added, once the deck has no more of it).
 		for (int i = cards.Length - 1, nTop = 0; i >= 0; i--, nTop++)
 		{

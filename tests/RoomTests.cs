@@ -16,19 +16,7 @@ public class RoomTests
 	/// </summary>
 	static void EnterHouse(string[] cards, params string[] items)
 	{
-		mpHost = GameHarness.StartAtMainMenu();
-		foreach (string s in new[] { "Options", "Replay", "Back", "NewGame", "Easy", "SkipComic", "1" })
-		{
-			mpHost.Execute("click Button_" + s);
-		}
-		for (int i = 0; i < 6; i++)
-		{
-			mpHost.Execute("click Button_1");
-			mpHost.Execute("run 2.5");
-			mpHost.Execute("click Button_1");
-		}
-		mpHost.Execute("click Button_1");
-		mpHost.Execute("click Button_Continue");
+		mpHost = GameHarness.StartAtHouseDoor();
 		foreach (string sCard in cards.Reverse())
 		{
 			CGameManager.mHouseDeck1.Remove(CGameManager.mHouseDeck1.Find(c => c.Identifier == sCard));

@@ -9,24 +9,9 @@ using Xunit;
 /// Issue 5: saving from the pause menu, loading and continuing from the main menu, across two runs of
 /// the program, and the round trip of a game in deck two.
 /// </summary>
-public class SaveLoadTests : IDisposable
+public class SaveLoadTests : ScriptErrorCheck
 {
 	static Host mpHost;
-	readonly TextWriter mpOldError = Console.Error;
-	readonly StringWriter mpLog = new StringWriter();
-
-	public SaveLoadTests()
-	{
-		Console.SetError(mpLog);
-	}
-
-	/// <summary>No script exception was swallowed by CGame's catch or the engine's frame loop.</summary>
-	public void Dispose()
-	{
-		Console.SetError(mpOldError);
-		Assert.DoesNotContain("Exiting From Catch", mpLog.ToString());
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
 	static CGame Game { get { return CGameManager.mpGame; } }
 
@@ -36,19 +21,7 @@ public class SaveLoadTests : IDisposable
 	/// </summary>
 	static void EnterHouse(params string[] cards)
 	{
-		mpHost = GameHarness.StartAtMainMenu();
-		foreach (string s in new[] { "Button_Options", "Button_Replay", "Button_Back", "Button_NewGame", "Button_Easy", "Button_SkipComic", "Button_1" })
-		{
-			mpHost.Execute("click " + s);
-		}
-		for (int i = 0; i < 6; i++)
-		{
-			mpHost.Execute("click Button_1");
-			mpHost.Execute("run 2.5");
-			mpHost.Execute("click Button_1");
-		}
-		mpHost.Execute("click Button_1");
-		mpHost.Execute("click Button_Continue");
+		mpHost = GameHarness.StartAtHouseDoor();
 		CGameManager.mHouseDeck1.Clear();
 		CGameManager.mHouseDeck1.AddRange(cards.Select(c => CStatsManager.Data.GetCard(c)));
 		Game.Equipment.Add(new WeaponInfo(Item("ZombieRepellent")));
