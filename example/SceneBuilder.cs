@@ -137,10 +137,9 @@ public static class SceneBuilder
 		Screen<CLoadingScreen>(pCamera, "Loading");
 		Hidden(pCamera, "TutorialOverlay");
 
-		CUIScreen pHud = Screen<CUIScreen>(pCamera, "UIScreen", "GUILayer/Anchor - Right/Buttons/Button_1", "GUILayer/Anchor - Right/Buttons/Button_2",
+		Screen<CUIScreen>(pCamera, "UIScreen", "GUILayer/Anchor - Right/Buttons/Button_1", "GUILayer/Anchor - Right/Buttons/Button_2",
 			"GUILayer/Anchor - Right/Buttons/Button_3", "GUILayer/Anchor - Right/Buttons/Button_4", "GUILayer/Anchor - TopRight/Button_Pause",
-			"GUILayer/Anchor - TopRight/Button_Equipment").GetComponent<CUIScreen>();
-		pHud.mpEquipmentScreenButton = pHud.transform.FindChild("GUILayer/Anchor - TopRight/Button_Equipment").gameObject;
+			"GUILayer/Anchor - TopRight/Button_Equipment");
 		Screen<CMessageBoxOverlay>(pCamera, "MessageBox");
 		Overlays(pCamera);
 

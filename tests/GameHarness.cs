@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -110,19 +111,19 @@ public static class GameHarness
 /// Base of the tests that fail when a script exception was swallowed by CGame's catch or the engine's
 /// frame loop during the test.
 /// </summary>
-public abstract class ScriptErrorCheck : System.IDisposable
+public abstract class ScriptErrorCheck : IDisposable
 {
-	readonly TextWriter mpOldError = System.Console.Error;
+	readonly TextWriter mpOldError = Console.Error;
 	readonly StringWriter mpLog = new StringWriter();
 
 	protected ScriptErrorCheck()
 	{
-		System.Console.SetError(mpLog);
+		Console.SetError(mpLog);
 	}
 
 	public void Dispose()
 	{
-		System.Console.SetError(mpOldError);
+		Console.SetError(mpOldError);
 		Assert.DoesNotContain("Exiting From Catch", mpLog.ToString());
 		Assert.Empty(EngineHost.Exceptions);
 	}
