@@ -203,7 +203,9 @@ public static class SceneBuilder
 
 	static void Overlays(Transform pCamera)
 	{
-		Screen<CConfirmOverlay>(pCamera, "Confirm", Center + "Overwrite/Button_Yes", Center + "Overwrite/Button_No");
+		GameObject pConfirm = Screen<CConfirmOverlay>(pCamera, "Confirm", Center + "Overwrite/Button_Yes", Center + "Overwrite/Button_No");
+		pConfirm.transform.FindChild(Center + "Overwrite/Button_Yes/Text_Yes").GetComponent<UILabel>().text = "Yes";
+		pConfirm.transform.FindChild(Center + "Overwrite/Button_No/Text_No").GetComponent<UILabel>().text = "No";
 		Screen<CAcceptOverlay>(pCamera, "Accept", Center + "Button_OK");
 	}
 

@@ -1966,7 +1966,7 @@ public class CGame
 				{
 					Equipment.Add(mpCurrentItem);
 					mpCurrentItem = null;
-					GameState = EGameState.GS_EndCard;
+					DestroyCombatCard();
 				}
 			}
 				break;
@@ -1976,7 +1976,7 @@ public class CGame
 				{
 					mpCurrentItem.mnWeaponUses = mpCurrentItem.mpEquipment.Uses;
 					mpCurrentItem = null;
-					GameState = EGameState.GS_EndCard;
+					DestroyCombatCard();
 				}
 			}
 				break;
@@ -1986,7 +1986,7 @@ public class CGame
 				{
 					mpCurrentItem.mnClips++;
 					mpCurrentItem = null;
-					GameState = EGameState.GS_EndCard;
+					DestroyCombatCard();
 				}
 			}
 				break;

@@ -692,6 +692,11 @@ public static class CGameManager
 				{
 					pGame.GameState = EGameState.GS_TutorialInit;
 				}
+				else if (pGame.GameState == EGameState.GS_AttachCATS)
+				{
+					// Back on the CATS fitting: the CATS stays unfitted and the game goes on.
+					pGame.GameState = pGame.meTargetState;
+				}
 				else
 				{
 					EnterBuilding();
@@ -811,6 +816,8 @@ public static class CGameManager
 			case EActionType.AT_ExitBuilding:
 			{
 				pGame.ExitRounds = 0;
+				// Outside, only what is bought there is carried in and paid for.
+				CUIManager.GetScreen("Equipment").GetComponent<CEquipmentScreen>().ClearSelection();
 				pGame.GameState = EGameState.GS_ExitBuilding;
 			}
 			break;

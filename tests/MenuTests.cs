@@ -96,6 +96,7 @@ public class MenuTests
 		pHost.Execute("click Button_Quit");
 		Assert.Equal(new[] { "MainMenu", "Confirm" }, GameHarness.Shown());
 		Assert.Equal(CLocalisationManager.GetText("Quit_WarningApp"), GameHarness.Label("Overwrite/Text_Overwrite"));
+		Assert.Equal(new[] { "Yes", "No" }, new[] { GameHarness.Label("Button_Yes/Text_Yes"), GameHarness.Label("Button_No/Text_No") });
 		pHost.Execute("click Button_No");
 		Assert.Equal(new[] { "MainMenu" }, GameHarness.Shown());
 		Assert.False(EngineHost.QuitRequested);

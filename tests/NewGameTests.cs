@@ -283,6 +283,18 @@ public class NewGameTests
 	}
 
 	[Fact]
+	public void BackOnTheCatsFittingLeavesItUnfittedAndEnterHouseShowsTheFirstRoom()
+	{
+		Enter("Device:CATS", "Gun:Pistol");
+		StatsCardBase pFirst = CGameManager.mHouseDeck1[0];
+		Do("click Button_Cancel", "click Button_2");
+		Assert.Same(pFirst, Game.mpCurrentCard);
+		Assert.Equal(54, CGameManager.mHouseDeck1.Count);
+		Assert.False(Game.Equipment.Single(e => e.mpEquipment.Name == ItemName("Pistol")).mbCats);
+		Assert.NotNull(Game.Equipment.Find(e => e.mpEquipment.Name == ItemName("CATS")));
+	}
+
+	[Fact]
 	public void PauseStopsTheClockAndItsBackOptionsHelpAndQuitWork()
 	{
 		NewGame();

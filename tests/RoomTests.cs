@@ -272,6 +272,39 @@ public class RoomTests
 		Assert.Equal(EGameState.GS_PreAction, Game.GameState);
 	}
 
+	[Fact]
+	public void OutsideOnlyWhatIsBoughtThereIsCarriedInAndPaidFor()
+	{
+		EnterHouse(new[] { "Dump01", "Chasm01" });
+		int nPoints = Game.EquipmentPoints;
+		Turn();
+		Act("DumpItem");
+		Choose("CATS");
+		Act("EndTurn");
+		Turn();
+		Act("ExitBuilding");
+		Act("GameEquipment");
+		Assert.Equal(Text("EquipmentSelect_Points", "%pointsRemaining", nPoints.ToString(), "%itemsRemaning", "0"), GameHarness.Label("Text_EquipmentSelect_Points"));
+		Choose("Knife");
+		Act("InitEnd");
+		Assert.Equal(new[] { "CATS", "Knife", "LaserLance" }.Select(Item), Game.Equipment.Select(e => e.mpEquipment).OrderBy(e => e.Name));
+		Assert.Equal(nPoints - 2, Game.EquipmentPoints);
+	}
+
+	[Fact]
+	public void AfterADumpPickAWanderingZombieIsTheCardInPlay()
+	{
+		EnterHouse(new[] { "Dump01" });
+		Turn();
+		Act("DumpItem");
+		Choose("CATS");
+		SeedSo(() => D6() == 6);
+		Act("Wait");
+		Assert.Equal("Enemy_WanderingZombie_Name", Game.mpCurrentCombat.Name);
+		Assert.Single(Game.mlCurrentCombat);
+		Assert.Equal(Text("Enemy_WanderingZombie_Name"), GameHarness.Label("Text/Text_Monster_Name"));
+	}
+
 	[Theory]
 	[InlineData("Win", "endgame_02_win", 50)]
 	[InlineData("Draw", "endgame_04_implosion", 10)]
