@@ -65,7 +65,7 @@ public static class SceneBuilder
 	static void BuildMenu()
 	{
 		Transform pCamera = UIRoot();
-		Screen<CGTNScreen>(pCamera, "GTN");
+		Screen<CGTNScreen>(pCamera, "GTN").GetComponent<CGTNScreen>().mfDisplayDuration = 6.0f;
 		Screen<CMainMenuScreen>(pCamera, "MainMenu", "GUILayer/Anchor - Left/Button_Continue", "GUILayer/Anchor - Left/Button_Load",
 			"GUILayer/Anchor - Left/Button_NewGame", "GUILayer/Anchor - Left/Button_Options", "GUILayer/Anchor - Left/Button_About",
 			"GUILayer/Anchor - Left/Button_Achievements", "GUILayer/Anchor - TopRight/Button_Quit");

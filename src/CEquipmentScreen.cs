@@ -392,6 +392,12 @@ public class CEquipmentScreen : CGameScreen {
                     // Not yet selected means pick, otherwise unpick. Picks are refused at 13
                     // items, or when a gun or heavy weapon is already held.
                     if (mlSelectedCards.Find(c => c == pSelected.mpStatsCard.mpEquipment) == null) {
+                        // Single selection replaces the pick, so only owned equipment counts here.
+                        if (!mbPointBased) {
+                            mnTotal = CGameManager.mpGame.Equipment.Count;
+                            mnGuns = CGameManager.mpGame.Equipment.FindAll(g => g.mpEquipment.Code == "G").Count;
+                            mnHeavies = CGameManager.mpGame.Equipment.FindAll(h => h.mpEquipment.Code == "W").Count;
+                        }
                         // Is it max number of slots?
                         if (mnTotal >= 13)
                         {
@@ -459,8 +465,10 @@ public class CEquipmentScreen : CGameScreen {
                     } else {
                         pSelected.SetGlowState(false);
                         CSoundManager.PlaySFX("SFX_DeSelect", false);
-                        // Returns this card's cost to the budget.
-                        mnSelectedCost -= pSelected.mpType.Cost;
+                        // Returns this card's cost to the budget. Only point mode added it.
+                        if (mbPointBased) {
+                            mnSelectedCost -= pSelected.mpType.Cost;
+                        }
                         mlSelectedCards.Remove(pSelected.mpStatsCard.mpEquipment);
                         // If required, set continue enabled
                         if (mbRequiresSelect && mlSelectedCards.Count == 0) {
@@ -746,6 +754,7 @@ public class CEquipmentScreen : CGameScreen {
             if (item != null)
             {
                 cardList.Remove(item);
+                i--;
             }
         }
 
@@ -814,7 +823,7 @@ public class CEquipmentScreen : CGameScreen {
         CGameManager.mpGame.EquipmentPoints -= 2;
         CGameManager.mpGame.CardsRevealed = true;
         // Remaining points are shown after the reveal fee and the current selection.
-        mpTextPoints.text = CLocalisationManager.GetText("EquipmentSelect_Points", CLocalisationManager.ETextType.EAllText).Replace("%pointsRemaining", (CGameManager.mpGame.EquipmentPoints - mnSelectedCost).ToString()).Replace("%itemsRemaning", mlSelectedCards.Count.ToString());
+        mpTextPoints.text = CLocalisationManager.GetText("EquipmentSelect_Points", CLocalisationManager.ETextType.EAllText).Replace("%pointsRemaining", (CGameManager.mpGame.EquipmentPoints - mnSelectedCost).ToString()).Replace("%itemsRemaning", mnTotal.ToString());
         mpReveal.SetActive(false);
 
         EquipmentCard[] pCards = FindObjectsOfType(typeof(EquipmentCard)) as EquipmentCard[];
@@ -840,7 +849,7 @@ public class CEquipmentScreen : CGameScreen {
         if (mbPointBased) {
             string pText = CLocalisationManager.GetText("EquipmentSelect_Points", CLocalisationManager.ETextType.EAllText);
             pText = pText.Replace("%pointsRemaining", (CGameManager.mpGame.EquipmentPoints - mnSelectedCost).ToString());
-            mnTotal = mlSelectedCards.Count;
+            mnTotal = CGameManager.mpGame.Equipment.Count + mlSelectedCards.Count;
             pText = pText.Replace("%itemsRemaning", mnTotal.ToString());
             mpTextPoints.text = pText;
         }

@@ -254,7 +254,16 @@ public class CEquipmentSelectionScreen : CGameScreen
 		
 			pEquip.SetCardData(pInfo,false);
 		
-			pEquip.SetGlowState(false);
+			// As in CreateCard, the selected item keeps its glow and becomes mpSelected again.
+			if(pEquip.mpStatsCard != mpSelectedStats)
+			{
+				pEquip.SetGlowState(false);
+			}
+			else
+			{
+				pEquip.SetGlowState(true);
+				mpSelected = pEquip;
+			}
 	}
 	
 	public void CardSelect( List<WeaponInfo> equipment )

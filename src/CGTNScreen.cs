@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Splash screen that moves to the main menu on a key press or after a fixed wait.
+/// Splash screen that moves to the main menu on a key press or after mfDisplayDuration seconds.
 /// </summary>
 public class CGTNScreen : CGameScreen 
 {
@@ -21,7 +21,7 @@ public class CGTNScreen : CGameScreen
 	
 	public void OnEnable()
 	{
-		// Runs on every show, so the lock window and the six-second wait restart each time.
+		// Runs on every show, so the lock window and the mfDisplayDuration wait restart each time.
 		mfDeltaCounter = 0.0f;
 		StartCoroutine("TriggerGTNScreen");
 	}
@@ -38,7 +38,7 @@ public class CGTNScreen : CGameScreen
 	
 	private IEnumerator TriggerGTNScreen()
 	{	
-		yield return new WaitForSeconds(6.0f);
+		yield return new WaitForSeconds(mfDisplayDuration);
 		CUIManager.SetActiveScreen("MainMenu", 0.5f, 1.0f);	
 	}
 }

@@ -4587,7 +4587,11 @@ public class CGame
 			GameState = EGameState.GS_TutorialConfirm;
 		}
 		
-		GameState = EGameState.GS_Responce;
+		// A tutorial shown above goes on to GS_Responce through meTargetState.
+		if (GameState != EGameState.GS_TutorialConfirm)
+		{
+			GameState = EGameState.GS_Responce;
+		}
 	}
 
 	public void HideSuccess()

@@ -111,7 +111,7 @@ public class CLoadScreen : CGameScreen
 				else
 				{
 					CGameManager.SaveGame(mnCurrentSlot);
-					mpSlots[mnCurrentSlot - 1].text = "Save Slot " + mnCurrentSlot.ToString();
+					mpSlots[mnCurrentSlot - 1].text = CLocalisationManager.GetText("Save_SlotName", CLocalisationManager.ETextType.EAllText).Replace("%saveNumber", mnCurrentSlot.ToString());
 				}
 			}
 		}

@@ -25,14 +25,21 @@ public class CMessageBoxOverlay : CGameScreen
     /// </summary>
     public void SetText(string generalText, string modText = "", string roundText = "")
     {
-        mpModifier.text = generalText;
-        mpGeneral.text = modText;
+        mpGeneral.text = generalText;
+        mpModifier.text = modText;
         mpRound.text = roundText;
         mpInnerGlow.animation.Play();
     }
 
     public void SetHighlightState(bool isActive)
     {
-        mpInnerGlow.animation.Play();
+        if (isActive)
+        {
+            mpInnerGlow.animation.Play();
+        }
+        else
+        {
+            mpInnerGlow.animation.Stop();
+        }
     }
 }

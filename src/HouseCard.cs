@@ -50,6 +50,7 @@ public class HouseCard : SelectionCard
                 mpCardTrap.SetActive(true);
                 mpCardTrap.transform.FindChild("Text").FindChild("Text_Trap_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
                 mpCardTrap.transform.FindChild("Text").FindChild("Text_Trap_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
+                SetPrefab(theCard, bPrefabFlip);
                 break;
 
             // Empty and Clear share one layout and one description label.

@@ -49,7 +49,7 @@ public class HouseTests : ScriptErrorCheck
 		return CLocalisationManager.GetText(key);
 	}
 
-	static string Message { get { return GameHarness.Label("Anchor - Center/Text_Modifier"); } }
+	static string Message { get { return GameHarness.Label("Anchor - Center/Text_General"); } }
 
 	static string Hud(string stat)
 	{
@@ -380,7 +380,13 @@ public class HouseTests : ScriptErrorCheck
 		Act("Action_StartReflex");
 		Assert.Equal(Text("Announcement_PitFail").Replace("%wounds", "2").Replace("%time", "2"), Message);
 		Assert.Equal("117", Hud("Clock"));
+		// The next trap shows its art, as the other cards do.
+		GameObject pArt = new GameObject("Trap_WeakFloorboards");
+		new GameObject("Texture").transform.parent = pArt.transform;
+		pArt.transform.FindChild("Texture").gameObject.AddComponent<Animation>();
+		EngineHost.RegisterPrefab("Prefabs/Monsters/Trap_WeakFloorboards", pArt);
 		Act("Action_EndTurn", false);
+		Assert.NotNull(GameHarness.Find("Card_Trap/Art/Art_Parent/Trap_WeakFloorboards(Clone)"));
 		TurnCard();
 		Act("Action_Continue", false);
 		SeedSo(() => D6() + D6() <= Game.Reflex);

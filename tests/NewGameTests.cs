@@ -18,7 +18,7 @@ public class NewGameTests
 	}
 
 	static string Text(string key) { return CLocalisationManager.GetText(key); }
-	static string Message { get { return GameHarness.Label("Anchor - Center/Text_Modifier"); } }
+	static string Message { get { return GameHarness.Label("Anchor - Center/Text_General"); } }
 	static string Hud(string stat) { return GameHarness.Label(stat + "/Text_Value"); }
 	static string Points { get { return GameHarness.Label("Text_EquipmentSelect_Points"); } }
 

@@ -50,7 +50,7 @@ public class RoomTests
 		return sText;
 	}
 
-	static string Message { get { return GameHarness.Label("Anchor - Center/Text_Modifier"); } }
+	static string Message { get { return GameHarness.Label("Anchor - Center/Text_General"); } }
 
 	static int Clock { get { return int.Parse(GameHarness.Label("Clock/Text_Value")); } }
 
@@ -107,12 +107,18 @@ public class RoomTests
 	/// <summary>Picks the shown equipment card of that item, browsing with the arrows, and continues.</summary>
 	static void Choose(string item)
 	{
+		Tap(item);
+		mpHost.Execute("click Button_Continue");
+	}
+
+	/// <summary>Taps the shown equipment card of that item, browsing with the arrows.</summary>
+	static void Tap(string item)
+	{
 		for (int i = 0; !Cards().Exists(c => c.mpStatsCard.mpEquipment == Item(item)) && i < 30; i++)
 		{
 			mpHost.Execute("click Button_ArrowRight");
 		}
 		EngineHost.Click(Cards().First(c => c.mpStatsCard.mpEquipment == Item(item)).gameObject);
-		mpHost.Execute("click Button_Continue");
 	}
 
 	[Fact]
@@ -260,7 +266,11 @@ public class RoomTests
 		Act("ExitClip");
 		Choose("Pistol");
 		Act("ExitRefill");
-		Choose("GeigerCounter");
+		Tap("GeigerCounter");
+		mpHost.Execute("click Button_Device");
+		Assert.Single(Cards());
+		Assert.NotNull(GameHarness.Find("Frame_Glow"));
+		mpHost.Execute("click Button_Continue");
 		Assert.Equal(new[] { 1, 4, nPoints - 4 }, new[] { Carried("Pistol").mnClips, Carried("GeigerCounter").mnWeaponUses, Game.EquipmentPoints });
 		Assert.Equal(Labels("GameEquipment", "ExitClip", "ExitRefill", "InitEnd"), Buttons());
 
@@ -284,11 +294,23 @@ public class RoomTests
 		Turn();
 		Act("ExitBuilding");
 		Act("GameEquipment");
-		Assert.Equal(Text("EquipmentSelect_Points", "%pointsRemaining", nPoints.ToString(), "%itemsRemaning", "0"), GameHarness.Label("Text_EquipmentSelect_Points"));
+		Assert.Equal(Text("EquipmentSelect_Points", "%pointsRemaining", nPoints.ToString(), "%itemsRemaning", "2"), GameHarness.Label("Text_EquipmentSelect_Points"));
 		Choose("Knife");
 		Act("InitEnd");
 		Assert.Equal(new[] { "CATS", "Knife", "LaserLance" }.Select(Item), Game.Equipment.Select(e => e.mpEquipment).OrderBy(e => e.Name));
 		Assert.Equal(nPoints - 2, Game.EquipmentPoints);
+	}
+
+	[Fact]
+	public void AtAGunDumpTappingAnotherGunTakesThatOneInstead()
+	{
+		EnterHouse(new[] { "Dump03" });
+		Turn();
+		Act("DumpItem");
+		Tap("Pistol");
+		Choose("Shotgun");
+		Assert.NotNull(Carried("Shotgun"));
+		Assert.Null(Carried("Pistol"));
 	}
 
 	[Fact]

@@ -48,7 +48,7 @@ public class SaveLoadTests : ScriptErrorCheck
 	/// <summary>What the player sees of the game: the room, the message and every HUD value.</summary>
 	static string[] Seen()
 	{
-		return new[] { "Text_Room_Name", "Anchor - Center/Text_Modifier" }.Concat(
+		return new[] { "Text_Room_Name", "Anchor - Center/Text_General" }.Concat(
 			new[] { "Wounds", "Reflex", "Marksman", "HtH", "Endurance", "Poison", "Radiation", "Clock", "Skill" }.Select(s => s + "/Text_Value"))
 			.Select(GameHarness.Label).ToArray();
 	}
@@ -165,7 +165,7 @@ public class SaveLoadTests : ScriptErrorCheck
 		QuitToMenu();
 		mpHost.Execute("click Button_Continue");
 		Assert.Equal(new[] { "Game", "UIScreen", "MessageBox" }, GameHarness.Shown());
-		Assert.StartsWith("Deck One, room 2 of 3", GameHarness.Label("Anchor - Center/Text_Modifier"));
+		Assert.StartsWith("Deck One, room 2 of 3", GameHarness.Label("Anchor - Center/Text_General"));
 		Assert.Equal("Empty02", Game.mpCurrentCard.Identifier);
 	}
 

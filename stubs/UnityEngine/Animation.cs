@@ -80,6 +80,12 @@ namespace UnityEngine
 			return Begin(this[name]);
 		}
 
+		/// <summary>Stops the clip playing, if any; no more of its events fire.</summary>
+		public void Stop()
+		{
+			mpPlaying = null;
+		}
+
 		bool Begin(AnimationState state)
 		{
 			mpPlaying = state.clip.length > 0f || state.clip.mlEvents.Count > 0 ? state : null;
