@@ -670,7 +670,7 @@ public static class CGameManager
 
 	#region Actions
 	/// <summary>
-	/// Runs an action button (DESIGN.md section 5): most enter the state that handles them.
+	/// Runs an action button: most enter the state that handles them.
 	/// </summary>
 	public static void DoAction(EActionType action)
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the motion comic between the difficulty choice and the game.</summary>
+/// <summary>The motion comic between the difficulty choice and the game.</summary>
 public class ComicTests
 {
 	/// <summary>A new Easy game from the main menu: the comic scene opens.</summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: sharing the result on the end screen, the Accept overlay, and the achievements. A game is
+/// Sharing the result on the end screen, the Accept overlay, and the achievements. A game is
 /// ended through CGameManager.ExitGame, as CGame ends it.
 /// </summary>
 public class EndGameTests : ScriptErrorCheck

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4, jobs 1 to 3 (turning cards, enemies, traps) played through the Game scene, and the dice rules
+/// Turning cards, enemies and traps, played through the Game scene, and the dice rules
 /// under them. Cards are put on top of deck one and dice are fixed by seeding the generator just before a roll.
 /// </summary>
 public class HouseTests : ScriptErrorCheck

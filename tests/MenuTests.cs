@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: the splash screen and the main menu's jobs, played through the Menu scene.</summary>
+/// <summary>The splash screen and the main menu's buttons, played through the Menu scene.</summary>
 public class MenuTests
 {
 	static AudioSource MusicSource()

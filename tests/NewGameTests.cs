@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: from the Difficulty screen to the first house card, and the rules under it.</summary>
+/// <summary>From the Difficulty screen to the first house card, and the rules under it.</summary>
 public class NewGameTests
 {
 	static Host mpHost;

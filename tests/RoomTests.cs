@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4, jobs 4 to 7: rooms, items on a card, leaving the building and the endings, and the rules under them.</summary>
+/// <summary>Rooms, items on a card, leaving the building and the endings, and the rules under them.</summary>
 public class RoomTests
 {
 	static Host mpHost;

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: saving from the pause menu, loading and continuing from the main menu, across two runs of
+/// Saving from the pause menu, loading and continuing from the main menu, across two runs of
 /// the program, and the round trip of a game in deck two.
 /// </summary>
 public class SaveLoadTests : ScriptErrorCheck
