@@ -112,7 +112,7 @@ public class CEndScreen : CGameScreen
 									Debug.Log("Publishing");
 									string text = CLocalisationManager.GetText(this.msEndScenario, CLocalisationManager.ETextType.EAllText);
 									text = text.Replace("%time", CGameManager.mpTime);
-									Facebook.instance.postMessage(text, new System.Action<string, object>(this.completionHandler));
+									Facebook.instance.postMessage(text, this.completionHandler);
 									CUIManager.ShowOverlay("Accept", -1f);
 									CUIManager.GetOverlay("Accept").GetComponent<CAcceptOverlay>().SetText(CLocalisationManager.GetText("SocialMedia_Posted", CLocalisationManager.ETextType.EAllText));
 								}

@@ -17,9 +17,9 @@ public class CLoadScreen : CGameScreen
 		// Slots are numbered 1 to 3, and the label for slot n is mpSlots[n - 1].
 		mpSlots = new UILabel[3];
 		
-		mpSlots[0] = ((GameObject)pCenter.transform.FindChild("Button_Save_01").FindChild("Text_Save_Slot_01").gameObject).GetComponent<UILabel>();
-		mpSlots[1] = ((GameObject)pCenter.transform.FindChild("Button_Save_02").FindChild("Text_Save_Slot_02").gameObject).GetComponent<UILabel>();
-		mpSlots[2] = ((GameObject)pCenter.transform.FindChild("Button_Save_03").FindChild("Text_Save_Slot_03").gameObject).GetComponent<UILabel>();
+		mpSlots[0] = pCenter.FindChild("Button_Save_01").FindChild("Text_Save_Slot_01").gameObject.GetComponent<UILabel>();
+		mpSlots[1] = pCenter.FindChild("Button_Save_02").FindChild("Text_Save_Slot_02").gameObject.GetComponent<UILabel>();
+		mpSlots[2] = pCenter.FindChild("Button_Save_03").FindChild("Text_Save_Slot_03").gameObject.GetComponent<UILabel>();
 		
 		mpTitle = pGUI.FindChild("Anchor - Top").FindChild("Text_load_Title").GetComponent<UILabel>();
 	}

@@ -133,7 +133,7 @@ public class CMainMenuScreen : CGameScreen
                     pOverlay.Text = CLocalisationManager.GetText("Quit_WarningApp", CLocalisationManager.ETextType.EAllText);
                     // Quitting needs confirmation. Application.Quit runs only if the player
                     // confirms.
-                    pOverlay.Confirm = new CConfirmOverlay.ConfirmAction(Application.Quit);
+                    pOverlay.Confirm = Application.Quit;
 
                     CUIManager.ShowOverlay("Confirm");
                     break;

@@ -24,13 +24,13 @@ public class COptionsScreen : CGameScreen
         mpMusicSlider = mpMusicSliderTemp.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
         // The slider callbacks update the label and apply the volume straight away. Settings are
         // only written when Back is pressed.
-        mpMusicSlider.onValueChange = new UISlider.OnValueChange(MusicSliderChange);
+        mpMusicSlider.onValueChange = MusicSliderChange;
         mpMusicText = mpMusicSliderTemp.FindChild("Music_Number").gameObject.GetComponent<UILabel>();
 
         Transform mpSFXSliderTemp = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("SFX");
 
         mpSFXSlider = mpSFXSliderTemp.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
-        mpSFXSlider.onValueChange = new UISlider.OnValueChange(SFXSliderChange);
+        mpSFXSlider.onValueChange = SFXSliderChange;
         mpSFXText = mpSFXSliderTemp.FindChild("SFX_Number").gameObject.GetComponent<UILabel>();
 	}
 

@@ -64,7 +64,7 @@ public class CPauseScreen : CGameScreen
                     pOverlay.Text = CLocalisationManager.GetText("Quit_WarningApp", CLocalisationManager.ETextType.EAllText);
                     // Confirming leaves the current game through CGameManager.QuitGame. The main
                     // menu quits the application instead.
-                    pOverlay.Confirm = new CConfirmOverlay.ConfirmAction(CGameManager.QuitGame);
+                    pOverlay.Confirm = CGameManager.QuitGame;
 
                     CUIManager.ShowOverlay("Confirm");
                     break;

@@ -277,7 +277,7 @@ public class EquipmentCard : SelectionCard
 
 	public void SetGlowState(bool state)
 	{
-	    mpGlow.gameObject.SetActive(state);
+	    mpGlow.SetActive(state);
 	}
 	
 	/// <summary>

@@ -227,7 +227,7 @@ public class HouseCard : SelectionCard
         if (monsterPrefab != null)
         {
             mpCardPrefab = Instantiate(monsterPrefab) as GameObject;
-            mpCardPrefab.transform.parent = lParent.transform;
+            mpCardPrefab.transform.parent = lParent;
             // A fixed offset and unit scale place the art the same way under each layout parent.
             mpCardPrefab.transform.localPosition = new Vector3(0.9f, 3.1f, 0f);
             mpCardPrefab.transform.localScale = new Vector3(1f, 1f, 1f);
