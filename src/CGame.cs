@@ -2919,8 +2919,7 @@ public class CGame
 				WeaponInfo pHelm = Equipment.Find(e => e.mpEquipment.Name == "Item_Helmet_Name");
 				if(pHelm == null)
 				{
-					int nNewPosion = 1;
-					DeltPoison(nNewPosion);
+					DeltPoison(1);
 				}
 			}
 
@@ -3760,8 +3759,7 @@ public class CGame
 			
 			case "RetraceSteps":
 			{
-				int nCards = CGameManager.GetValue(effect.TValue);
-				RetraceSteps(nCards);
+				RetraceSteps(CGameManager.GetValue(effect.TValue));
 				mpMessageBox.SetText(CLocalisationManager.GetText("Announcement_Retrace"));
 			}
 			break;
@@ -4148,8 +4146,7 @@ public class CGame
 								pScreen.CardSelect(mlCurrentCombat);
 								pScreen.SetOptions(false, true, true, EGameState.GS_None);
 								meTargetState = EGameState.GS_Responce;
-								string sCardText = CLocalisationManager.GetText("EquipmentSelect_EnemyCardText");
-								pScreen.SetText(CLocalisationManager.GetText("EquipmentSelect_EnemyCardTitle"), sCardText);
+								pScreen.SetText(CLocalisationManager.GetText("EquipmentSelect_EnemyCardTitle"), CLocalisationManager.GetText("EquipmentSelect_EnemyCardText"));
 								CUIManager.SetActiveScreen("CardSelect", 0.5f, 0.5f, false, true);
 								GameState = EGameState.GS_SelectEnemy;
 							}
@@ -4250,9 +4247,7 @@ public class CGame
 	{
 		if (mpCurrentCombat.Class == "Trap")
 		{
-			string sText = CLocalisationManager.GetText("Announcement_TrapAvoidedDefault");
-
-			mpMessageBox.SetText(sText);
+			mpMessageBox.SetText(CLocalisationManager.GetText("Announcement_TrapAvoidedDefault"));
 			DestroyCombatCard();
 		}
 		else
