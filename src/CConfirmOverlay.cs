@@ -63,10 +63,10 @@ public class CConfirmOverlay : CGameScreen
 	/// </summary>
 	public override void Initialise()
 	{
-		Transform transform = base.transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Overwrite");
-		this.mpText = transform.FindChild("Text_Overwrite").GetComponent<UILabel>();
-		this.mpConfirm = transform.FindChild("Button_Yes").FindChild("Text_Yes").GetComponent<UILabel>();
-		this.mpCancel = transform.FindChild("Button_No").FindChild("Text_No").GetComponent<UILabel>();
+		Transform overwrite = base.transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Overwrite");
+		this.mpText = overwrite.FindChild("Text_Overwrite").GetComponent<UILabel>();
+		this.mpConfirm = overwrite.FindChild("Button_Yes").FindChild("Text_Yes").GetComponent<UILabel>();
+		this.mpCancel = overwrite.FindChild("Button_No").FindChild("Text_No").GetComponent<UILabel>();
 		this.mdConfirm = null;
 		this.mdCancel = null;
 	}

@@ -18,8 +18,8 @@ public class CContextOverlay : CGameScreen
 
 	public override void Initialise()
 	{
-		Transform transform = base.transform.FindChild("GUILayer");
-		this.mpButtonParent = transform.FindChild("Anchor - Right").FindChild("Buttons");
+		Transform guiLayer = base.transform.FindChild("GUILayer");
+		this.mpButtonParent = guiLayer.FindChild("Anchor - Right").FindChild("Buttons");
 		this.mpButtons = new GameObject[4];
 		this.mlActions = new EActionType[4];
 		for (int i = 0; i < 4; i++)
@@ -98,15 +98,15 @@ public class CContextOverlay : CGameScreen
 				// animation; any other action plays its in clip and gets its localised name.
 				for (int i = 0; i < 4; i++)
 				{
-					Transform transform = this.mpButtons[i].transform.FindChild("Text_Button");
+					Transform buttonText = this.mpButtons[i].transform.FindChild("Text_Button");
 					if (this.mlActions[i] == EActionType.AT_None)
 					{
-						transform.GetComponent<UILabel>().text = string.Empty;
+						buttonText.GetComponent<UILabel>().text = string.Empty;
 					}
 					else
 					{
 						this.mpButtons[i].GetComponent<Animation>().Play("Button_" + (i + 1) + "_In");
-						transform.GetComponent<UILabel>().text = CLocalisationManager.GetText(CGameManager.mActionNameLookup[(int)this.mlActions[i]], CLocalisationManager.ETextType.EAllText);
+						buttonText.GetComponent<UILabel>().text = CLocalisationManager.GetText(CGameManager.mActionNameLookup[(int)this.mlActions[i]], CLocalisationManager.ETextType.EAllText);
 					}
 				}
 			}

@@ -10,18 +10,18 @@ public class CCreditsScreen : CGameScreen
 
 	public override void Initialise()
 	{
-		Transform transform = base.transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Credits_Contents");
+		Transform contents = base.transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Credits_Contents");
 		// All three builders must run before the labels below, which read the fields they fill.
 		// Panel 1 shows GW, panel 2 Ixrevio and panel 3 OriginalGame.
-		this.SetText2("Credits_Ixrevio", "Ixrevio_Credits");
-		this.SetText1("Credits_OriginalGame", "OriginalGame_Credits");
-		this.SetTextShort("Credits_GW", "GW_Credits");
-		transform.FindChild("Text_Credits_1").gameObject.GetComponent<UILabel>().text = this.GW_Credits;
-		transform.FindChild("Text_Credits_2").gameObject.GetComponent<UILabel>().text = this.Ixrevio_Credits;
-		transform.FindChild("Text_Credits_3").gameObject.GetComponent<UILabel>().text = this.OriginalGame_Credits;
-		transform.FindChild("Text_Title_1").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_GW_1", CLocalisationManager.ETextType.EAllText);
-		transform.FindChild("Text_Title_2").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_Ixrevio_1", CLocalisationManager.ETextType.EAllText);
-		transform.FindChild("Text_Title_3").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_OriginalGame_1", CLocalisationManager.ETextType.EAllText);
+		this.SetIxrevioCredits("Credits_Ixrevio", "Ixrevio_Credits");
+		this.SetOriginalGameCredits("Credits_OriginalGame", "OriginalGame_Credits");
+		this.SetGWCredits("Credits_GW", "GW_Credits");
+		contents.FindChild("Text_Credits_1").gameObject.GetComponent<UILabel>().text = this.GW_Credits;
+		contents.FindChild("Text_Credits_2").gameObject.GetComponent<UILabel>().text = this.Ixrevio_Credits;
+		contents.FindChild("Text_Credits_3").gameObject.GetComponent<UILabel>().text = this.OriginalGame_Credits;
+		contents.FindChild("Text_Title_1").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_GW_1", CLocalisationManager.ETextType.EAllText);
+		contents.FindChild("Text_Title_2").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_Ixrevio_1", CLocalisationManager.ETextType.EAllText);
+		contents.FindChild("Text_Title_3").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Credits_OriginalGame_1", CLocalisationManager.ETextType.EAllText);
 	}
 
 	public void OnEnable()
@@ -34,7 +34,7 @@ public class CCreditsScreen : CGameScreen
 	/// The textSet argument is replaced on the first pass. Key _1 is the panel title set in
 	/// Initialise.
 	/// </summary>
-	private void SetText1(string textParent, string textSet)
+	private void SetOriginalGameCredits(string textParent, string textSet)
 	{
 		for (int i = 2; i < 15; i++)
 		{
@@ -51,9 +51,9 @@ public class CCreditsScreen : CGameScreen
 	}
 
 	/// <summary>
-	/// Same as SetText1, but the result goes into Ixrevio_Credits.
+	/// Same as SetOriginalGameCredits, but the result goes into Ixrevio_Credits.
 	/// </summary>
-	private void SetText2(string textParent, string textSet)
+	private void SetIxrevioCredits(string textParent, string textSet)
 	{
 		for (int i = 2; i < 15; i++)
 		{
@@ -72,7 +72,7 @@ public class CCreditsScreen : CGameScreen
 	/// <summary>
 	/// Only keys _2 to _5 are joined, giving four lines.
 	/// </summary>
-	private void SetTextShort(string textParent, string textSet)
+	private void SetGWCredits(string textParent, string textSet)
 	{
 		for (int i = 2; i < 6; i++)
 		{

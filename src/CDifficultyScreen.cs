@@ -4,11 +4,11 @@ public class CDifficultyScreen : CGameScreen
 {
 	public override void Initialise()
 	{
-		Transform transform = base.transform.FindChild("GUILayer").FindChild("Anchor - Center");
+		Transform center = base.transform.FindChild("GUILayer").FindChild("Anchor - Center");
 		// Labels are localised once, when the screen initialises.
-		transform.FindChild("Text_Easy").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Easy", CLocalisationManager.ETextType.EAllText);
-		transform.FindChild("Text_Medium").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Medium", CLocalisationManager.ETextType.EAllText);
-		transform.FindChild("Text_Hard").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Hard", CLocalisationManager.ETextType.EAllText);
+		center.FindChild("Text_Easy").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Easy", CLocalisationManager.ETextType.EAllText);
+		center.FindChild("Text_Medium").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Medium", CLocalisationManager.ETextType.EAllText);
+		center.FindChild("Text_Hard").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText("Difficulty_Hard", CLocalisationManager.ETextType.EAllText);
 	}
 
 	public void OnEnable()

@@ -103,9 +103,9 @@ public class CEndScreen : CGameScreen
 							// Each press advances one step. With no valid session, it logs in with
 							// read permissions. With a session lacking either flag, it asks for
 							// publish permissions. Otherwise it posts.
-							bool flag = FacebookAndroid.isSessionValid();
+							bool sessionValid = FacebookAndroid.isSessionValid();
 							Debug.Log("Is session valid?: " + FacebookAndroid.isSessionValid());
-							if (flag)
+							if (sessionValid)
 							{
 								if (this._hasPublishPermission && this._hasPublishActions)
 								{
@@ -119,24 +119,24 @@ public class CEndScreen : CGameScreen
 								else
 								{
 									Debug.Log("Re Auth");
-									string[] permissions = new string[]
+									string[] publishPermissions = new string[]
 									{
 										"publish_stream",
 										"publish_actions",
 										"manage_friendlists"
 									};
-									FacebookAndroid.reauthorizeWithPublishPermissions(permissions, FacebookSessionDefaultAudience.Everyone);
+									FacebookAndroid.reauthorizeWithPublishPermissions(publishPermissions, FacebookSessionDefaultAudience.Everyone);
 								}
 							}
 							else
 							{
 								Debug.Log("Logging IN");
-								string[] permissions2 = new string[]
+								string[] readPermissions = new string[]
 								{
 									"email",
 									"user_birthday"
 								};
-								FacebookAndroid.loginWithReadPermissions(permissions2);
+								FacebookAndroid.loginWithReadPermissions(readPermissions);
 							}
 						}
 					}
@@ -161,8 +161,8 @@ public class CEndScreen : CGameScreen
 	public void SetEndText(string endCase, int score)
 	{
 		Debug.Log("End Case = " + endCase);
-		Transform transform = base.transform.FindChild("GUILayer").FindChild("Anchor - Center");
-		transform.FindChild("Text_Outcome").GetComponent<UILabel>().text = CLocalisationManager.GetText(endCase, CLocalisationManager.ETextType.EAllText);
+		Transform center = base.transform.FindChild("GUILayer").FindChild("Anchor - Center");
+		center.FindChild("Text_Outcome").GetComponent<UILabel>().text = CLocalisationManager.GetText(endCase, CLocalisationManager.ETextType.EAllText);
 		switch (endCase)
 		{
 		case "EndGame_Win":
@@ -213,9 +213,9 @@ public class CEndScreen : CGameScreen
 			CSoundManager.PlayMusic("Music_Lose", true);
 			break;
 		}
-		UITexture uITexture = transform.FindChild("Endgame_Art_Parent/Endgame_Art").gameObject.GetComponent<UITexture>();
+		UITexture endgameArt = center.FindChild("Endgame_Art_Parent/Endgame_Art").gameObject.GetComponent<UITexture>();
 		// Loads Resources/Endgame/Textures/<name>.
-		uITexture.mainTexture = (Resources.Load("Endgame/Textures/" + this.mpEndPrefab) as Texture);
+		endgameArt.mainTexture = (Resources.Load("Endgame/Textures/" + this.mpEndPrefab) as Texture);
 		// "%attemptScore" is replaced by the score, so 120 becomes "120".
 		this.mpScore.text = CLocalisationManager.GetText("EndGame_Score", CLocalisationManager.ETextType.EAllText).Replace("%attemptScore", score.ToString());
 	}

@@ -9,13 +9,13 @@ public class CMessageBoxOverlay : CGameScreen
     public override void Initialise()
     {
 
-        Transform pBottomLeftBox = transform.FindChild("GUILayer").FindChild("Anchor - Center");
+        Transform pCenter = transform.FindChild("GUILayer").FindChild("Anchor - Center");
 
-        mpGeneral = pBottomLeftBox.FindChild("Text_General").GetComponent<UILabel>();
-        mpModifier = pBottomLeftBox.FindChild("Text_Modifier").GetComponent<UILabel>();
-        mpRound = pBottomLeftBox.FindChild("Text_Round").GetComponent<UILabel>();
+        mpGeneral = pCenter.FindChild("Text_General").GetComponent<UILabel>();
+        mpModifier = pCenter.FindChild("Text_Modifier").GetComponent<UILabel>();
+        mpRound = pCenter.FindChild("Text_Round").GetComponent<UILabel>();
 
-        mpInnerGlow = pBottomLeftBox.FindChild("Inner_Glow").gameObject;
+        mpInnerGlow = pCenter.FindChild("Inner_Glow").gameObject;
 
     }
 

@@ -10,7 +10,7 @@ public class CMotionGraphicScreen : CGameScreen
 	/// Number of the scene on show. ChangeScene increments it before building the name, so 1
 	/// becomes "Scene 02".
 	/// </summary>
-	int mpNextScene = 1;
+	int mnScene = 1;
     GameObject mpNextButton, mpSkipButton;
 
 	public override void Initialise() 
@@ -103,11 +103,11 @@ public class CMotionGraphicScreen : CGameScreen
 
 		if (!mpMotionComic.animation.IsPlaying(mpCurrentScene))
 		{
-			mpNextScene ++;
+			mnScene ++;
 			// The comic and the sound manager play clips with the same name, which keeps the audio
 			// in step with the pictures.
-			mpMotionComic.animation.Play("Scene 0"+ mpNextScene); mpSoundManager.animation.Play("Scene 0" + mpNextScene);
-			mpCurrentScene = "Scene 0"+ mpNextScene.ToString();
+			mpMotionComic.animation.Play("Scene 0"+ mnScene); mpSoundManager.animation.Play("Scene 0" + mnScene);
+			mpCurrentScene = "Scene 0"+ mnScene.ToString();
 		}
 		else
 			Debug.Log ("Scene is Still Playing");

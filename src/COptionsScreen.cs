@@ -19,19 +19,19 @@ public class COptionsScreen : CGameScreen
         mpDiceEnabledButton = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Dice_Animations").FindChild("Button_Dice");
         mpTutorialReplayButton = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Replay_Tutorial").FindChild("Button_Replay");
 
-        Transform mpMusicSliderTemp = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Music");
+        Transform pMusicGroup = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("Music");
 
-        mpMusicSlider = mpMusicSliderTemp.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
+        mpMusicSlider = pMusicGroup.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
         // The slider callbacks update the label and apply the volume straight away. Settings are
         // only written when Back is pressed.
         mpMusicSlider.onValueChange = MusicSliderChange;
-        mpMusicText = mpMusicSliderTemp.FindChild("Music_Number").gameObject.GetComponent<UILabel>();
+        mpMusicText = pMusicGroup.FindChild("Music_Number").gameObject.GetComponent<UILabel>();
 
-        Transform mpSFXSliderTemp = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("SFX");
+        Transform pSFXGroup = transform.FindChild("GUILayer").FindChild("Anchor - Center").FindChild("SFX");
 
-        mpSFXSlider = mpSFXSliderTemp.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
+        mpSFXSlider = pSFXGroup.FindChild("SliderTemplate").gameObject.GetComponent<UISlider>();
         mpSFXSlider.onValueChange = SFXSliderChange;
-        mpSFXText = mpSFXSliderTemp.FindChild("SFX_Number").gameObject.GetComponent<UILabel>();
+        mpSFXText = pSFXGroup.FindChild("SFX_Number").gameObject.GetComponent<UILabel>();
 	}
 
     public void OnEnable()

@@ -29,9 +29,9 @@ public class DiceRoll : MonoBehaviour
     /// Sets the Dice child to its result face first, then plays the parent's roll animation. Only 1
     /// to 6 change the rotation; any other value keeps the last face but still plays.
     /// </summary>
-    void RollDice(string diceParent, int DiceRoll)
+    void RollDice(string diceParent, int diceRoll)
     {
-        mnRollNo = DiceRoll;
+        mnRollNo = diceRoll;
 
         // Each result has its own facing axis, so two results must never share an axis.
         switch (mnRollNo)

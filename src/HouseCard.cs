@@ -69,16 +69,16 @@ public class HouseCard : SelectionCard
                 mpCardTrap.SetActive(false);
                 mpCardEmpty.SetActive(false);
                 mpCardMonster.SetActive(true);
-                Transform art1 = mpCardMonster.transform.FindChild("Art");
-                art1.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(false);
-                art1.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(false);
-                art1.FindChild("Frames").gameObject.SetActive(false);
-                art1.FindChild("Effect").gameObject.SetActive(false);
-                art1.FindChild("Decoration").gameObject.SetActive(true);
-                Transform text1 = mpCardMonster.transform.FindChild("Text");
-                text1.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
-                text1.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
-                text1.FindChild("Text_Monster_Attack").gameObject.SetActive(false);
+                Transform lFirstAidArt = mpCardMonster.transform.FindChild("Art");
+                lFirstAidArt.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(false);
+                lFirstAidArt.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(false);
+                lFirstAidArt.FindChild("Frames").gameObject.SetActive(false);
+                lFirstAidArt.FindChild("Effect").gameObject.SetActive(false);
+                lFirstAidArt.FindChild("Decoration").gameObject.SetActive(true);
+                Transform lFirstAidText = mpCardMonster.transform.FindChild("Text");
+                lFirstAidText.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
+                lFirstAidText.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
+                lFirstAidText.FindChild("Text_Monster_Attack").gameObject.SetActive(false);
                 SetPrefab(theCard, bPrefabFlip);
                 break;
 
@@ -88,16 +88,16 @@ public class HouseCard : SelectionCard
                 mpCardTrap.SetActive(false);
                 mpCardEmpty.SetActive(false);
                 mpCardMonster.SetActive(true);
-                Transform art3 = mpCardMonster.transform.FindChild("Art");
-                art3.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(false);
-                art3.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(false);
-                art3.FindChild("Frames").gameObject.SetActive(false);
-                art3.FindChild("Effect").gameObject.SetActive(true);
-                art3.FindChild("Decoration").gameObject.SetActive(true);
-                Transform text3 = mpCardMonster.transform.FindChild("Text");
-                text3.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
-                text3.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
-                text3.FindChild("Text_Monster_Attack").gameObject.SetActive(false);
+                Transform lDumpArt = mpCardMonster.transform.FindChild("Art");
+                lDumpArt.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(false);
+                lDumpArt.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(false);
+                lDumpArt.FindChild("Frames").gameObject.SetActive(false);
+                lDumpArt.FindChild("Effect").gameObject.SetActive(true);
+                lDumpArt.FindChild("Decoration").gameObject.SetActive(true);
+                Transform lDumpText = mpCardMonster.transform.FindChild("Text");
+                lDumpText.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
+                lDumpText.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
+                lDumpText.FindChild("Text_Monster_Attack").gameObject.SetActive(false);
                 SetPrefab(theCard, bPrefabFlip);
                 break;
 
@@ -105,11 +105,11 @@ public class HouseCard : SelectionCard
                 mpCardTrap.SetActive(false);
                 mpCardEmpty.SetActive(false);
                 mpCardMonster.SetActive(true);
-                Transform art2 = mpCardMonster.transform.FindChild("Art");
-                art2.FindChild("Frames").gameObject.SetActive(true);
-                art2.FindChild("Effect").gameObject.SetActive(true);
-                art2.FindChild("Decoration").gameObject.SetActive(false);
-                art2.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(true);
+                Transform lEnemyArt = mpCardMonster.transform.FindChild("Art");
+                lEnemyArt.FindChild("Frames").gameObject.SetActive(true);
+                lEnemyArt.FindChild("Effect").gameObject.SetActive(true);
+                lEnemyArt.FindChild("Decoration").gameObject.SetActive(false);
+                lEnemyArt.FindChild("Card_Monster_Attack_Symbol").gameObject.SetActive(true);
 
                 // Darkness and both rat packs share the rat symbol. A type not listed here keeps
                 // whatever symbol sprite was set before.
@@ -118,28 +118,28 @@ public class HouseCard : SelectionCard
                     switch (mpStatsCard.Type)
                     {
                         case "Zombie":
-                            art2.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Zombie";
+                            lEnemyArt.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Zombie";
                             break;
                         case "Darkness":
                         case "RatPack":
                         case "ContaminatedRatPack":
-                            art2.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Rat";
+                            lEnemyArt.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Rat";
                             break;
                         case "Mutant":
-                            art2.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Mutant";
+                            lEnemyArt.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Mutant";
                             break;
                         case "ChaosAgent":
-                            art2.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Chaos_Agent";
+                            lEnemyArt.FindChild("Card_Monster_Attack_Symbol").GetComponent<UISprite>().spriteName = "Symbol_Monster_Chaos_Agent";
                             break;
                     }
                 }
 
                 // The escape symbol marks a monster that cannot be escaped.
-                art2.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(!isEscapeable);
-                Transform text2 = mpCardMonster.transform.FindChild("Text");
-                text2.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
-                text2.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
-                GameObject attack = text2.FindChild("Text_Monster_Attack").gameObject;
+                lEnemyArt.FindChild("Card_Monster_Escape_Symbol").gameObject.SetActive(!isEscapeable);
+                Transform lEnemyText = mpCardMonster.transform.FindChild("Text");
+                lEnemyText.FindChild("Text_Monster_Description").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.CardText, CLocalisationManager.ETextType.EAllText);
+                lEnemyText.FindChild("Text_Monster_Name").gameObject.GetComponent<UILabel>().text = CLocalisationManager.GetText(mpStatsCard.Name, CLocalisationManager.ETextType.EAllText);
+                GameObject attack = lEnemyText.FindChild("Text_Monster_Attack").gameObject;
                 // A rating of 0 hides the attack value instead of showing "0".
                 if (mpStatsCard.Rating == 0)
                 {
