@@ -441,9 +441,9 @@ public class CEquipmentSelectionScreen : CGameScreen
 					// with a selection required before Continue.
 					if (mpSelectedStats.mpEquipment.Name == "Item_CATS_Name")
 					{
-						List<WeaponInfo> Devices = CGameManager.mpGame.Equipment.FindAll( delegate( WeaponInfo e ){return e.mpEquipment.CATS;});
+						List<WeaponInfo> lCatsDevices = CGameManager.mpGame.Equipment.FindAll( delegate( WeaponInfo e ){return e.mpEquipment.CATS;});
 						
-						CardSelect(Devices);
+						CardSelect(lCatsDevices);
 						SetOptions( false, true, true, true, true, EGameState.GS_None );
 						CGameManager.mpGame.meTargetState = EGameState.GS_EndCard;
 						CGameManager.mpGame.meGameState = EGameState.GS_AttachCATS;

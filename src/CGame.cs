@@ -200,8 +200,8 @@ public class CGame
 						StatsEquipmentBase pLaserLance = pEquipScreen.SelectedEquipment.Find(e => e.Name == "Item_LaserLance_Name");
 						if (pLaserLance == null)
 						{
-							StatsEquipmentBase pGetLaseLance = CStatsManager.GetEquipment.Find(e => e.Name == "Item_LaserLance_Name");
-							pEquipScreen.SelectedEquipment.Add(pGetLaseLance);
+							StatsEquipmentBase pLaserLanceStats = CStatsManager.GetEquipment.Find(e => e.Name == "Item_LaserLance_Name");
+							pEquipScreen.SelectedEquipment.Add(pLaserLanceStats);
 						}
 						
 						mpUIScreen.SetPoison(Poison, Endurance);
@@ -625,12 +625,12 @@ public class CGame
 					{
 						mpCurrentItem = null;
 
-						StatsTrap pTrapTool = (StatsTrap)mpCurrentCombat;
+						StatsTrap pTrap = (StatsTrap)mpCurrentCombat;
 
 						CEquipmentSelectionScreen pEquipmentScreen = CUIManager.GetScreen("EquipmentSelection").GetComponent<CEquipmentSelectionScreen>();
 						pEquipmentScreen.CardSelect(CGameManager.GetCards(
 							"TrapTool",
-							pTrapTool.Type,
+							pTrap.Type,
 							"Active"));
 						pEquipmentScreen.TextInfo = CLocalisationManager.GetText("EquipmentSelect_SelectItemText");
 						pEquipmentScreen.SetOptions(true, true, true, true, true, EGameState.GS_Responce);
@@ -1773,14 +1773,14 @@ public class CGame
 					WeaponInfo pItem = mpCurrentItem;
 					ClearActionButtons();
 					mbHideAvailable = false;
-					int nRetVal1;
+					int nRetVal;
 					foreach (CardEffect pEffect in pItem.mpEquipment.CardEffects)
 					{
-						nRetVal1 = 0;
+						nRetVal = 0;
 
 						if (CGameManager.IsValidEffect(pEffect, mpHouseCard.mpStatsCard.Type, string.Empty, string.Empty, "Active"))
 						{
-							ApplyEffect(pEffect, ref nRetVal1);
+							ApplyEffect(pEffect, ref nRetVal);
 						}
 					}
 					mpCurrentItem = null;
@@ -2593,11 +2593,11 @@ public class CGame
 			case EGameState.GS_ExitBuilding:
 			{
 				lActions.Add(EActionType.AT_GameEquipment);
-				CEquipmentScreen pEquAR = CUIManager.GetScreen("Equipment").GetComponent<CEquipmentScreen>();
+				CEquipmentScreen pEquipmentScreen = CUIManager.GetScreen("Equipment").GetComponent<CEquipmentScreen>();
 
 				// Refill and clip purchases need 2 points left after the cost of the current
 				// selection.
-				if (EquipmentPoints - pEquAR.CurrentCost >= 2)
+				if (EquipmentPoints - pEquipmentScreen.CurrentCost >= 2)
 				{
 					List<WeaponInfo> lClip = Equipment.FindAll(e => e.mpEquipment.CATS == true);
 					if (lClip.Count > 0)
@@ -2605,8 +2605,8 @@ public class CGame
 						lActions.Add(EActionType.AT_ExitClip);
 					}
 
-					lClip = Equipment.FindAll(e => e.mpEquipment.Discard == false && e.mnWeaponUses != e.mpEquipment.Uses);
-					if (lClip.Count > 0)
+					List<WeaponInfo> lRefill = Equipment.FindAll(e => e.mpEquipment.Discard == false && e.mnWeaponUses != e.mpEquipment.Uses);
+					if (lRefill.Count > 0)
 					{
 						lActions.Add(EActionType.AT_ExitRefill);
 					}
@@ -2624,9 +2624,9 @@ public class CGame
 			case EGameState.GS_EnterBuilding:
 			{
 				lActions.Add(EActionType.AT_GameEquipment);
-				CEquipmentScreen pEquAR = CUIManager.GetScreen("Equipment").GetComponent<CEquipmentScreen>();
+				CEquipmentScreen pEquipmentScreen = CUIManager.GetScreen("Equipment").GetComponent<CEquipmentScreen>();
 
-				if (EquipmentPoints - pEquAR.CurrentCost >= 2)
+				if (EquipmentPoints - pEquipmentScreen.CurrentCost >= 2)
 				{
 					List<WeaponInfo> lClip = Equipment.FindAll(e => e.mpEquipment.CATS == true);
 					if (lClip.Count > 0)
@@ -2634,8 +2634,8 @@ public class CGame
 						lActions.Add(EActionType.AT_ExitClip);
 					}
 
-					lClip = Equipment.FindAll(e => e.mpEquipment.Discard == false && e.mnWeaponUses != e.mpEquipment.Uses);
-					if (lClip.Count > 0)
+					List<WeaponInfo> lRefill = Equipment.FindAll(e => e.mpEquipment.Discard == false && e.mnWeaponUses != e.mpEquipment.Uses);
+					if (lRefill.Count > 0)
 					{
 						lActions.Add(EActionType.AT_ExitRefill);
 					}
@@ -3487,7 +3487,7 @@ public class CGame
 				}
 				
 				// Check for etra posioen effects.
-				int nPosion = CGameManager.GetValue(effect.IValue);
+				int nZombies = CGameManager.GetValue(effect.IValue);
 				List<WeaponInfo> lItemCheck = CGameManager.GetCards("Passive");
 				
 				foreach (WeaponInfo pItem in lItemCheck)
@@ -3497,7 +3497,7 @@ public class CGame
 						if (pEffect.IType == "NoWandering")
 						{
 							mpMessageBox.SetText(CLocalisationManager.GetText("Announcement_NoWanderingZombie").Replace("%items",CLocalisationManager.GetText(pItem.mpEquipment.Name)));
-							nPosion = 0;
+							nZombies = 0;
 							return true;
 						}
 					}
@@ -3508,7 +3508,7 @@ public class CGame
 					mlCurrentCombat.Clear();
 				}
 
-				for (int i = 0; i < nPosion; i++)
+				for (int i = 0; i < nZombies; i++)
 				{
 					int nRandom = NGUITools.RandomRange(0,CStatsManager.Data.WanderingZombies.Count - 1);
 					AddToCombat(CStatsManager.Data.WanderingZombies[nRandom]);
@@ -3768,7 +3768,7 @@ public class CGame
 			{
 				Debug.Log("Add Zombie 2 Called");
 
-				int nPosion = CGameManager.GetValue(effect.TValue);
+				int nZombies = CGameManager.GetValue(effect.TValue);
 				List<WeaponInfo> lItemCheck = CGameManager.GetCards("Passive");
 				
 				foreach (WeaponInfo pItem in lItemCheck)
@@ -3778,7 +3778,7 @@ public class CGame
 						if (pEffect.IType == "NoWandering")
 						{
 							mpMessageBox.SetText(CLocalisationManager.GetText("Announcement_NoWanderingZombie").Replace("%items",CLocalisationManager.GetText(pItem.mpEquipment.Name)));
-							nPosion = 0;
+							nZombies = 0;
 							return true;
 						}
 					}
@@ -3789,7 +3789,7 @@ public class CGame
 					mlCurrentCombat.Clear();
 				}
 				
-				for (int i = 0; i < nPosion; i++)
+				for (int i = 0; i < nZombies; i++)
 				{
 					int nRandom = NGUITools.RandomRange(0,CStatsManager.Data.WanderingZombies.Count - 1);
 					AddToCombat(CStatsManager.Data.WanderingZombies[nRandom]);
@@ -4396,12 +4396,12 @@ public class CGame
 		mbLuckyAvailable = true;
 		// RandomRange includes both ends, so the wounds run from the enemy's minimum to its
 		// maximum.
-		int nW = NGUITools.RandomRange(pEnemy.MinimumWoundsCaused, pEnemy.MaximumWoundsCaused);
+		int nWounds = NGUITools.RandomRange(pEnemy.MinimumWoundsCaused, pEnemy.MaximumWoundsCaused);
 		int nPrevPoison = Poison;
 		int nPrevRadiation = Radiation;
 		
 		// Checks, for extra wounds are done here.
-		if (CGameManager.ExtraWoundsTest(nW))
+		if (CGameManager.ExtraWoundsTest(nWounds))
 		{
 			return;
 		}
@@ -4615,9 +4615,9 @@ public class CGame
 
 	public bool WanderingZombie()
 	{
-		List<WeaponInfo> pCheck = CGameManager.GetCards("Passive");
+		List<WeaponInfo> lItemCheck = CGameManager.GetCards("Passive");
 		
-		foreach (WeaponInfo pItem in pCheck)
+		foreach (WeaponInfo pItem in lItemCheck)
 		{
 			foreach (CardEffect pEffect in pItem.mpEquipment.CardEffects)
 			{
@@ -4656,7 +4656,7 @@ public class CGame
 	#endregion
 
 	/// <summary>
-	/// Static like the fields it sets, so it can be called without a CGame.
+	/// Static like the field it sets, so it can be called without a CGame.
 	/// </summary>
 	public static void SetMusic(string musicTag)
 	{

@@ -263,13 +263,13 @@ public class EquipmentCard : SelectionCard
 		}
 
 		// The type colour tints the three front sprites and both glow frames.
-		Color lnTypeColor = CStatsManager.GetColorFromText(mpType.TypeColour);
+		Color lTypeColor = CStatsManager.GetColorFromText(mpType.TypeColour);
 
 		for(int i = 0; i < 3; i++)
-			mpTintSprites[i].color = lnTypeColor;
+			mpTintSprites[i].color = lTypeColor;
 
-		mpGlow.transform.FindChild("Frame_Glow_Back").GetComponent<UISprite>().color = lnTypeColor;
-		mpGlow.transform.FindChild("Frame_Glow_Front").GetComponent<UISprite>().color = lnTypeColor;
+		mpGlow.transform.FindChild("Frame_Glow_Back").GetComponent<UISprite>().color = lTypeColor;
+		mpGlow.transform.FindChild("Frame_Glow_Front").GetComponent<UISprite>().color = lTypeColor;
 
 		// Scale goes back to one on every fill.
 		transform.localScale = Vector3.one;
