@@ -22,7 +22,7 @@ public static class CGameManager
 	/// <summary>
 	/// The game clock every new commando starts with.
 	/// </summary>
-	const int mnGameLength = 120;
+	public const int mnGameLength = 120;
 
 	// The house: CGame's deck and discard lists are these lists.
 	public static List<StatsCardBase> mHouseDeck1 = new List<StatsCardBase>();

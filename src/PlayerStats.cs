@@ -93,7 +93,7 @@ public class PlayerStats
 	public void CreatePlayer(EGameDifficulty difficulty)
 	{
 		meDifficulty = difficulty;
-		mnCurrentTime = 120;
+		mnCurrentTime = CGameManager.mnGameLength;
 		mnScore = 0;
 		mnPoison = 0;
 		mnRadiation = 0;
